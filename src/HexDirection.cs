@@ -1,0 +1,9 @@
+public enum HexDirection
+{
+    NE,
+    E,
+    SE,
+    SW,
+    W,
+    NW,
+}

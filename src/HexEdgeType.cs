@@ -1,0 +1,6 @@
+public enum HexEdgeType 
+{
+    Flat,
+    Slope,
+    Cliff
+}

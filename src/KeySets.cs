@@ -1,0 +1,6 @@
+public enum KeySets 
+{
+    Qwerty,
+    Azerty,
+    Custom
+}

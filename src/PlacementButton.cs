@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PlacementButton : MonoBehaviour {
+    public void Click(int index) {
+        if (index < -1 || index >= GameManager.Instance.Placements.Count) {
+            return;
+        }
+        GameManager.OnSelectionChanged(GameManager.Instance.Placements[index]);
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class TurretPlacementButton : MonoBehaviour {
+    
+
+	public void Click() {
+    }
+}
