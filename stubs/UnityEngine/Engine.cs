@@ -7,7 +7,8 @@ namespace UnityEngine {
     // Not Unity's: what the host (the Unity player's part) calls to run the engine.
     public static class Engine {
         internal static List<GameObject> objects = new List<GameObject>();
-        internal static bool building;
+        internal static bool building, inFrame;
+        internal static List<Object> destroyed = new List<Object>();
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static bool QuitRequested { get; internal set; }
@@ -32,6 +33,7 @@ namespace UnityEngine {
                     }
                 }
             }
+            inFrame = true;
             foreach (MonoBehaviour behaviour in behaviours) {
                 if (behaviour.live && !behaviour.started) {
                     behaviour.started = true;
@@ -43,13 +45,18 @@ namespace UnityEngine {
                     Call(behaviour, "Update");
                 }
             }
+            inFrame = false;
+            foreach (Object obj in destroyed) {
+                Object.DestroyNow(obj);
+            }
+            destroyed.Clear();
             Input.EndFrame();
         }
 
         // Destroys everything, kept objects too, and sets time and input back: a fresh start.
         public static void Reset() {
             foreach (GameObject go in objects.ToArray()) {
-                Object.Destroy(go);
+                Object.DestroyNow(go);
             }
             Time.time = 0f;
             QuitRequested = false;
@@ -60,7 +67,7 @@ namespace UnityEngine {
         internal static void LoadScene(Action build) {
             foreach (GameObject go in objects.ToArray()) {
                 if (go && go.transform.parent == null && !go.kept) {
-                    Object.Destroy(go);
+                    Object.DestroyNow(go);
                 }
             }
             building = true;

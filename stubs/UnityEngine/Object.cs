@@ -32,7 +32,16 @@ namespace UnityEngine {
             return base.GetHashCode();
         }
 
+        // As in Unity, what is destroyed during a frame goes at the frame's end.
         public static void Destroy(Object obj) {
+            if (Engine.inFrame) {
+                Engine.destroyed.Add(obj);
+            } else {
+                DestroyNow(obj);
+            }
+        }
+
+        internal static void DestroyNow(Object obj) {
             if (!obj) {
                 return;
             }
@@ -276,6 +285,10 @@ namespace UnityEngine {
 
         public T GetComponent<T>() {
             return go.GetComponent<T>();
+        }
+
+        public T[] GetComponents<T>() {
+            return go.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>() {
