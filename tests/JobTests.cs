@@ -125,12 +125,18 @@ public class JobTests {
         Assert.Null(Preview());
     }
 
-    [Fact]
-    public void LaserTowerShootsAndDies() {
+    // A new game with placement n - 1 standing on cell (5, 5).
+    static HexCell PlacedOnCell(int specialIndex) {
         Play.Game();
         Play.Do("wait 0.05");
         HexCell cell = Play.Grid.GetCell(5, 5);
-        cell.SpecialIndex = 1;
+        cell.SpecialIndex = specialIndex;
+        return cell;
+    }
+
+    [Fact]
+    public void LaserTowerShootsAndDies() {
+        HexCell cell = PlacedOnCell(1);
         HexUnit near = Play.EnemyAt(6, 5), far = Play.EnemyAt(5, 9);
         Play.Do("wait 0.05");
         Assert.Equal(6, near.unitHealth);
@@ -152,10 +158,7 @@ public class JobTests {
 
     [Fact]
     public void MissileTowerHitsWithAProjectileAndDies() {
-        Play.Game();
-        Play.Do("wait 0.05");
-        HexCell cell = Play.Grid.GetCell(5, 5);
-        cell.SpecialIndex = 2;
+        HexCell cell = PlacedOnCell(2);
         HexUnit enemy = Play.EnemyAt(6, 5);
         Play.Do("wait 0.1");
         Assert.Equal(10, enemy.unitHealth);
@@ -172,10 +175,7 @@ public class JobTests {
 
     [Fact]
     public void MineGoesOffWhenAnEnemyComesNear() {
-        Play.Game();
-        Play.Do("wait 0.05");
-        HexCell cell = Play.Grid.GetCell(5, 5);
-        cell.SpecialIndex = 3;
+        HexCell cell = PlacedOnCell(3);
         HexUnit distant = Play.EnemyAt(7, 5);
         Play.Do("wait 0.5");
         Assert.Equal(3, cell.SpecialIndex);

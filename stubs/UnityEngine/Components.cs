@@ -73,10 +73,6 @@ namespace UnityEngine {
         public void SetPositions(Vector3[] newPositions) {
             System.Array.Copy(newPositions, positions, System.Math.Min(newPositions.Length, positions.Length));
         }
-
-        public Vector3 GetPosition(int index) {
-            return positions[index];
-        }
     }
 
     public class Gradient {

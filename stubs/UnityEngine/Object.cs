@@ -138,9 +138,6 @@ namespace UnityEngine {
             Engine.objects.Add(this);
         }
 
-        public GameObject() : this("New Game Object") {
-        }
-
         public Transform transform {
             get {
                 if (destroyed) {
@@ -281,7 +278,6 @@ namespace UnityEngine {
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
-        public string tag { get { return go.tag; } }
 
         public T GetComponent<T>() {
             return go.GetComponent<T>();
