@@ -102,10 +102,10 @@ public class GameManager : MonoBehaviour {
     }
 
     private void AddGroups() {
-        int lowest = int.MinValue;
+        int lowest = int.MaxValue;
         int groupsAdded = 0;
         foreach (EnemyGroup group in EnemyGroups) {
-            if (group.minWave > lowest) {
+            if (group.minWave < lowest) {
                 lowest = group.minWave;
             }
             if (group.minWave == currentWave + 1) {
@@ -141,6 +141,10 @@ public class GameManager : MonoBehaviour {
         GameReset += OnReset;
     }
 
+    private void OnDisable() {
+        GameReset -= OnReset;
+    }
+
     private void OnReset() {
         
     }
@@ -159,7 +163,7 @@ public class GameManager : MonoBehaviour {
         GameOverCanvas.gameObject.SetActive(false);
         IsGameOver = false;
         currentWave = -1;
-        Money = 0f;
+        Money = initialMoney;
 
         if (GameReset != null) {
             GameReset();

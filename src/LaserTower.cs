@@ -47,7 +47,7 @@ public class LaserTower : Tower {
 
         // Positive recharge means ready. FireAt sets it to -rechargeTime, and it climbs back up
         // through the else branch.
-        if (recharge > 0 && isActive) {
+        if (recharge > 0 && isActive && !isDead) {
             GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
             
             int bestEnemy = -1;

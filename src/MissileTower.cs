@@ -41,7 +41,7 @@ public class MissileTower : Tower {
                 x--;
             }
         }
-        if (recharge > 0 && isActive) {
+        if (recharge > 0 && isActive && !isDead) {
             GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
             int target = -1;
             float closest = range * range;

@@ -9,6 +9,10 @@ public class MoneyUpdater : MonoBehaviour {
         GameManager.MoneyChanged += MoneyChanged;
     }
 
+    private void OnDisable() {
+        GameManager.MoneyChanged -= MoneyChanged;
+    }
+
     private void MoneyChanged(float newMoney) {
         Text.text = string.Format("{0:###,##0}", Mathf.Floor(newMoney));
     }

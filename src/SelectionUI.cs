@@ -31,6 +31,8 @@ public class SelectionUI : MonoBehaviour
     void OnDisable()
     {
         GameManager.SelectionChanged -= OnSelectionChanged;
+        GameManager.PreparationComplete -= OnPreparationComplete;
+        GameManager.WaveComplete -= OnWaveComplete;
     }
     void OnSelectionChanged(Placement newPlacement)
     {

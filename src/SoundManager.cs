@@ -159,6 +159,9 @@ public class SoundManager : MonoBehaviour {
 
     public void SetMusicVolume(float volume) {
         SettingsManager.MusicVolume = volume;
+        if (musicSource.CurrentFile == null) {
+            return;
+        }
         if (fadeIn) {
             destVolume = volume * musicSource.CurrentFile.Volume;
         } else {
@@ -206,6 +209,9 @@ public class SoundManager : MonoBehaviour {
     }
 
     public bool PlayMusic(int index, bool fade = false, float time = .1f) {
+        if (musicFiles.Count == 0) {
+            return false;
+        }
         songIndex = index;
         songIndex %= musicFiles.Count;
         if (musicFiles.Count > 1 && songIndex == 0) {
@@ -215,7 +221,7 @@ public class SoundManager : MonoBehaviour {
     }
 
     public bool PlayMusic(string name, bool fade = false, float time = .1f) {
-        if (currentSong != null && name == currentSong.Name) {
+        if (currentSong != null && name == currentSong.Name && musicSource.Source.isPlaying) {
             return true;
         }
         foreach (SoundFile file in musicFiles) {

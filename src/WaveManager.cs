@@ -50,7 +50,7 @@ public class WaveManager : MonoBehaviour {
         if (!isSpawning || GameManager.IsGameOver) {
             return;
         }
-        while (groupsRemaining > 0 && spawningGroups.Count < maxSpawningGroups) {
+        while (groupsRemaining > 0 && spawningGroups.Count < maxSpawningGroups && groupDelayTime <= 0) {
             SelectGroup();
         }
         if (unitsToSpawn == 0) {
@@ -76,7 +76,7 @@ public class WaveManager : MonoBehaviour {
                         toRemove.Add(group);
                     }
                     unitsToSpawn--;
-                    group.unitDelayTime += Random.Range(unitDelayMin, unitDelayMax);
+                    group.unitDelayTime += group.SpawnDelay;
                 }
             }
             foreach (AvailableGroup group in toRemove) {
@@ -100,7 +100,6 @@ public class WaveManager : MonoBehaviour {
             spawningGroups.Add(group);
             group.unitsToSpawn = (int)(Random.Range(availGroups[index].RecommendedMinimum, availGroups[index].RecommendedMaximum) * Mathf.Pow(groupSizeMultiplier, GameManager.Instance.WaveIndex));
             unitsToSpawn += group.unitsToSpawn;
-            Spawn(group);
             groupsRemaining--;
         }
     }

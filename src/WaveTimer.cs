@@ -19,6 +19,12 @@ public class WaveTimer : MonoBehaviour
         GameManager.PreparationComplete += OnPreparationComplete;
 	}
 
+    void OnDisable()
+    {
+        GameManager.WaveComplete -= OnWaveComplete;
+        GameManager.PreparationComplete -= OnPreparationComplete;
+    }
+
     private void OnPreparationComplete()
     {
         inPreparation = false;

@@ -72,8 +72,14 @@ public class JobTests {
         Play.Do("wait 10");
         Assert.InRange(Play.Find<Slider>("TimeSlider").value, 0.45f, 0.55f);
 
-        Play.Do("wait 10.5");
-        HexUnit unit = GameObject.FindGameObjectWithTag("Enemy").GetComponent<HexUnit>();
+        // The first group waits out the group delay of at least 2 s, then sends its units one by one.
+        Play.Do("wait 11.5");
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
+        for (int frame = 0; frame < 80 && GameObject.FindGameObjectsWithTag("Enemy").Length == 0; frame++) {
+            Play.Do("wait 0.05");
+        }
+        Play.Do("wait 0.1");
+        HexUnit unit = Assert.Single(GameObject.FindGameObjectsWithTag("Enemy")).GetComponent<HexUnit>();
         Assert.Equal(11, unit.unitHealth);
         HexCell spawn = unit.Location;
         Assert.True(spawn.X == 0 || spawn.Z == 0 || spawn.X == 24 || spawn.Z == 24);
@@ -81,10 +87,16 @@ public class JobTests {
         Play.Do("wait 1");
         Assert.True((unit.transform.position - start).magnitude > 5f);
 
-        Play.Do("wait 60");
+        Play.Do("wait 30");
         Assert.Equal(2, manager.WaveIndex);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
         Assert.True(Play.Find<Slider>("BaseSlider").value < 1f);
+
+        // Raiders come at wave 3, and then the groups already there grow by a fifth.
+        manager.WaveGroups[0].RecommendedMaximum = 10;
+        GameManager.OnWaveComplete();
+        Assert.Equal("Raiders", manager.WaveGroups[1].Name);
+        Assert.Equal(12, manager.WaveGroups[0].RecommendedMaximum);
     }
 
     [Fact]
@@ -282,9 +294,17 @@ public class JobTests {
         Play.Do("wait 90");
         Assert.Equal(1, finished);
         Assert.False(music.isPlaying);
+        Play.Do("set MusicSlider 0.5", "send SoundManager UpdateMusicVolume");
+        Assert.Equal(0.5f, SettingsManager.MusicVolume);
         Play.Do("wait 61");
         Assert.True(music.isPlaying);
         Assert.NotEqual("Title", music.clip.name);
+
+        // A single song played in sequence starts again when it ends.
+        SoundManager.Instance.musicFiles.RemoveAll(song => song.Name != music.clip.name);
+        SoundManager.Instance.PlaySequentialMusic = true;
+        Play.Do("wait 90");
+        Assert.True(music.isPlaying);
     }
 
     [Fact]
