@@ -18,7 +18,6 @@ public class WaveManager : MonoBehaviour {
     private int unitsToSpawn = 0;
     private float groupDelayMin = 0, groupDelayMax = 0;
     private float groupDelayTime = 0;
-    private float unitDelayMin = 0, unitDelayMax = 0;
     private float unitDelayTime = 0;
     private int maxSpawningGroups = 0;
     private HexCell spawnCell;
@@ -94,8 +93,6 @@ public class WaveManager : MonoBehaviour {
                 potentialSpawn = grid.GetRandomEmptyEdgeCell();
             }
             group.SpawnCell = potentialSpawn;
-            unitDelayMax = availGroups[index].SpawnDelay;
-            unitDelayMin = availGroups[index].SpawnDelay;
             group.unitDelayTime = 0;
             spawningGroups.Add(group);
             group.unitsToSpawn = (int)(Random.Range(availGroups[index].RecommendedMinimum, availGroups[index].RecommendedMaximum) * Mathf.Pow(groupSizeMultiplier, GameManager.Instance.WaveIndex));
