@@ -114,10 +114,10 @@ public class LaserTower : Tower {
             // Seven keys alternate the two colours 0.2 apart. The 0.4 shift per cycle equals one
             // colour pair, so the stripes seem to crawl along the beam.
             GradientColorKey[] colorKey = new GradientColorKey[7];
-            float increment = 1f / ((float)colorKey.Length - 2f);
-            float startf = increment * 2f;
+            float increment = 1f / (colorKey.Length - 2f);
+            float startOffset = increment * 2f;
             for (int i = 0; i < colorKey.Length; i++) {
-                colorKey[i] = new GradientColorKey(i % 2 == 0 ? color1 : color2, (increment * (float)i) - startf + (startf * animationTimer));
+                colorKey[i] = new GradientColorKey(i % 2 == 0 ? color1 : color2, (increment * i) - startOffset + (startOffset * animationTimer));
 
 
             }

@@ -47,10 +47,10 @@ public class SelectionUI : MonoBehaviour
         if(currentPlacement != null)
         {
             currentPrefab = Instantiate(currentPlacement.Prefab).transform;
-            Tower tow = currentPrefab.gameObject.GetComponentInChildren<Tower>();
-            if(tow != null)
+            Tower tower = currentPrefab.gameObject.GetComponentInChildren<Tower>();
+            if(tower != null)
             {
-                tow.isActive = false;
+                tower.isActive = false;
             }
         }
     }

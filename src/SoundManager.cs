@@ -198,7 +198,7 @@ public class SoundManager : MonoBehaviour {
         }
 
         int songInd = Random.Range(0, musicFiles.Count);
-        while ((disallow != null && disallow.Contains(musicFiles[songInd].Name))) {
+        while (disallow != null && disallow.Contains(musicFiles[songInd].Name)) {
             songInd = Random.Range(0, musicFiles.Count);
         }
         PlayMusic(musicFiles[songInd].Name, true, 1f);
