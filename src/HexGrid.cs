@@ -33,7 +33,7 @@ public class HexGrid : MonoBehaviour {
 			cell.transform.SetParent(transform);
 			cell.X = i % x;
 			cell.Z = i / x;
-			cell.transform.localPosition = new Vector3((cell.X + (cell.Z & 1) * 0.5f) * 2f * HexMetrics.innerRadius, 0f, cell.Z * 1.5f * HexMetrics.outerRadius);
+			cell.transform.localPosition = Centre(cell.X, cell.Z);
 		}
 		foreach (HexCell cell in cells) {
 			int[] offsetX = (cell.Z & 1) == 0 ? evenRowX : oddRowX;
@@ -41,6 +41,10 @@ public class HexGrid : MonoBehaviour {
 				cell.SetNeighbor(d, GetCell(cell.X + offsetX[(int)d], cell.Z + rowZ[(int)d]));
 			}
 		}
+	}
+
+	static Vector3 Centre (int x, int z) {
+		return new Vector3((x + (z & 1) * 0.5f) * 2f * HexMetrics.innerRadius, 0f, z * 1.5f * HexMetrics.outerRadius);
 	}
 
 	public HexCell GetCell (int x, int z) {
@@ -61,12 +65,11 @@ public class HexGrid : MonoBehaviour {
 		int bestX = 0, bestZ = -1;
 		float bestDistance = float.MaxValue;
 		for (int z = row - 1; z <= row + 1; z++) {
-			float shift = (z & 1) * 0.5f;
-			int x = Mathf.RoundToInt(point.x / (2f * HexMetrics.innerRadius) - shift);
-			float dx = point.x - (x + shift) * 2f * HexMetrics.innerRadius;
-			float dz = point.z - z * 1.5f * HexMetrics.outerRadius;
-			if (dx * dx + dz * dz < bestDistance) {
-				bestDistance = dx * dx + dz * dz;
+			int x = Mathf.RoundToInt(point.x / (2f * HexMetrics.innerRadius) - (z & 1) * 0.5f);
+			Vector3 offset = point - Centre(x, z);
+			float distance = offset.x * offset.x + offset.z * offset.z;
+			if (distance < bestDistance) {
+				bestDistance = distance;
 				bestX = x;
 				bestZ = z;
 			}
