@@ -209,9 +209,10 @@ namespace UnityEngine {
                 if (squaredMiss > squaredRadius) {
                     continue;
                 }
-                float distance = along - (float)Math.Sqrt(squaredRadius - squaredMiss);
+                float halfChord = (float)Math.Sqrt(squaredRadius - squaredMiss);
+                float distance = along - halfChord;
                 if (distance < 0f) {
-                    distance = along + (float)Math.Sqrt(squaredRadius - squaredMiss);
+                    distance = along + halfChord;
                 }
                 if (distance >= 0f && distance <= hit.distance) {
                     hit.distance = distance;

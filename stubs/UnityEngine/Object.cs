@@ -49,10 +49,7 @@ namespace UnityEngine {
                 go.DestroyHierarchy();
             } else if (obj is Component component) {
                 component.go.components.Remove(component);
-                component.destroyed = true;
-                if (component is Behaviour behaviour) {
-                    Engine.Refresh(behaviour);
-                }
+                component.MarkDestroyed();
             } else {
                 obj.destroyed = true;
             }
@@ -231,10 +228,7 @@ namespace UnityEngine {
                 child.go.DestroyHierarchy();
             }
             foreach (Component component in components) {
-                component.destroyed = true;
-                if (component is Behaviour behaviour) {
-                    Engine.Refresh(behaviour);
-                }
+                component.MarkDestroyed();
             }
             destroyed = true;
             if (t.parent != null) {
@@ -277,6 +271,14 @@ namespace UnityEngine {
         internal GameObject go;
 
         public GameObject gameObject { get { return go; } }
+
+        // A destroyed script gets its OnDisable.
+        internal void MarkDestroyed() {
+            destroyed = true;
+            if (this is Behaviour behaviour) {
+                Engine.Refresh(behaviour);
+            }
+        }
         public Transform transform { get { return go.transform; } }
 
         public T GetComponent<T>() {
